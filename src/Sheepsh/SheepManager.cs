@@ -1,0 +1,97 @@
+using UnityEngine;
+
+namespace Sheepsh
+{
+	public enum GameState
+	{
+		Start = 0,
+		Playing,
+		End,
+	}
+
+
+	public class SheepManager : MonoBehaviourSingleton<SheepManager> {
+
+		public static Sheep[] SheepList
+		{
+			// Empty until Start has run on this object.
+			get { return Instance.AllTheSheep; }
+		}
+
+		private Sheep[] AllTheSheep;
+		void Start ()
+		{
+			// Only sheep present at Start are tracked; sheep spawned later are never launched,
+			// shoved or buddied.
+			AllTheSheep = FindObjectsOfType<Sheep>();
+		}
+
+		
+		void FixedUpdate ()
+		{
+			UpdateBuddies();
+		}
+
+		void UpdateBuddies()
+		{
+			foreach (var sheep in AllTheSheep)
+			{
+				var sheepController = sheep.GetComponent<SheepController>();
+				sheepController.UpdateBuddy();
+			}
+				
+		}
+
+		public void LaunchSheep( Vector3 epicenter, float radius, float maxHeight)
+		{
+			foreach (var sheep in AllTheSheep)
+			{
+				Vector3 posRelative = (sheep.transform.position - epicenter);
+				float radialDistance = posRelative.GetHorizontalMagnitude();
+				if (radialDistance < radius)
+				{
+					CharacterMovement mover = sheep.GetComponent<CharacterMovement>();
+					float alpha = radialDistance / radius;
+					// A cosine falloff gives full speed at the epicentre and zero at the edge of
+					// the radius.
+					float initialV = ((Mathf.Cos(alpha * Mathf.PI) + 1.0f) * 0.5f)
+						* GGJ2017.ComputeVerticalSpeedForLaunch(maxHeight, mover.GetGravity().y);
+					// Lerp clamps its third argument to 0..1, so this always returns 1 - alpha and
+					// the angle stays close to one degree.
+					float alpha2 = (Mathf.Deg2Rad) * Mathf.Lerp(1 - alpha, 5f, 70f);
+					float yComponent = initialV * Mathf.Sin(alpha2);
+					float xzComponent = initialV * Mathf.Cos(alpha2);
+					// Note the naming: the horizontal direction takes the sine part and y takes
+					// the cosine part.
+					Vector3 launchVector = posRelative.GetHorizontalNormal () * yComponent;
+					launchVector.y = xzComponent;
+					mover.Launch(launchVector, 0.8f);
+				}
+			}
+		}
+
+		public void ShoveTheSheep(Vector3 epicenter, float radius, float speed, float cooldown)
+		{
+			foreach (var sheep in AllTheSheep)
+			{
+				Vector3 wPosition = sheep.transform.position;
+				Vector3 posRelative = (wPosition - epicenter);
+				posRelative.y = 0;
+				// A sheep exactly on the epicentre gets a zero direction and is not shoved.
+				float lPosition = posRelative.magnitude;
+
+				if (lPosition < radius)
+				{
+					SheepController sheepCont = sheep.GetComponent<SheepController>();
+					Vector3 normalized = posRelative.normalized;
+					sheepCont.Shove(normalized * speed, cooldown);
+				}
+			}
+		}
+
+		public static bool CanBeBuddies(Sheep a, Sheep b)
+		{
+			return (a != b);
+		}
+	}
+}
