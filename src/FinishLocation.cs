@@ -49,10 +49,9 @@ public class FinishLocation : MonoBehaviour {
         {
             if (other.tag == "Sheep")
             {
-    	        // Uses the count before decrementing, so it turns off the entry after the last one
-    	        // shown.
-    	        _StaticSheep[_SheepInGoal].SetActive(false);
                 _SheepInGoal--;
+    	        // Hides the last static sheep shown.
+    	        _StaticSheep[_SheepInGoal].SetActive(false);
                 _SheepCounterUI.setNumberOfSheep(_SheepInGoal);
             }
         }

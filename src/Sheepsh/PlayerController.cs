@@ -37,7 +37,7 @@ namespace Sheepsh {
         /// Mirrors the movement mode from the last step so take-off and landing are each handled
         /// once.
         /// </summary>
-        private bool isGrounded = true;
+        private bool isGrounded = false;
 
         /********************************************************************************************
         * Initializes player controller, the movement component the ShepherdPlayer component and the shepherd audio component.

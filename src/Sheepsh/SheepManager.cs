@@ -10,6 +10,8 @@ namespace Sheepsh
 	}
 
 
+	// Before the sheep, so each has a buddy before its first steering step.
+	[DefaultExecutionOrder(-1)]
 	public class SheepManager : MonoBehaviourSingleton<SheepManager> {
 
 		public static Sheep[] SheepList

@@ -80,6 +80,11 @@ namespace Sheepsh
                         MonoBehaviourSingleton<Waves>.Instance.SpawnWaveFromType(transform.position, Wave.Type.Scary, 0.6f);
                         SwooshAvailableTime = Time.time + SwooshCooldownTime;
                     }
+                    else
+                    {
+                        // On cooldown the press does nothing.
+                        return;
+                    }
                     break;
                     
                 case EShepherdAction.Stomp:
@@ -89,6 +94,10 @@ namespace Sheepsh
                         MonoBehaviourSingleton<SheepManager>.Instance.LaunchSheep(transform.position, StompRadius, StompStrength);
                         MonoBehaviourSingleton<Waves>.Instance.SpawnWaveFromType(transform.position, Wave.Type.Jumping, 0.5f);
                         StompAvailableTime = Time.time + StompCooldownTime;
+                    }
+                    else
+                    {
+                        return;
                     }
                     break;
 
