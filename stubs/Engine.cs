@@ -93,8 +93,8 @@ namespace UnityEngine
         // Starts that become due while Starts run are run too, before the next callback.
         static void RunStarts()
         {
-            for (var due = behaviours.Where(b => !b.started && Ready(b)).ToList(); due.Count > 0;
-                due = behaviours.Where(b => !b.started && Ready(b)).ToList())
+            List<MonoBehaviour> due;
+            while ((due = behaviours.Where(b => !b.started && Ready(b)).ToList()).Count > 0)
             {
                 foreach (var behaviour in due)
                 {

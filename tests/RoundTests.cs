@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Sheepsh;
 using UnityEngine;
@@ -13,27 +11,27 @@ public class RoundTests
     [Fact]
     public void A_on_the_start_screen_starts_the_round()
     {
-        var output = new StringWriter();
-        Console.SetOut(output);
-        EngineLoop.Load(Game.BuildScene);
-        Game.Play("10");
-        Assert.Equal(GameState.Start, StartScreen.Instance.GetState());
-        Assert.Null(GameObject.Find("Canvas"));
-        Assert.Empty(Scene.Get<AudioSource>("Shepherd").played);
+        string output = Scene.Output(() =>
+        {
+            EngineLoop.Load(Game.BuildScene);
+            Game.Play("10");
+            Assert.Equal(GameState.Start, StartScreen.Instance.GetState());
+            Assert.Null(GameObject.Find("Canvas"));
+            Assert.Empty(Scene.Get<AudioSource>("Shepherd").played);
 
-        Game.Play("1 Jump0=1");
-        Assert.Equal(GameState.Playing, StartScreen.Instance.GetState());
-        Assert.Null(GameObject.Find("GameStateCanvas_Start"));
-        Assert.NotNull(GameObject.Find("FinishLocation"));
-        Game.Play("50");
-        Assert.Equal("Score: 0", Text("SheepCounter"));
-        Assert.Equal("Timer: 28", Text("Timer"));
-        Assert.All(Game.Characters, c => Assert.True(c.body.GetComponent<CharacterMovement>().isGrounded()));
+            Game.Play("1 Jump0=1");
+            Assert.Equal(GameState.Playing, StartScreen.Instance.GetState());
+            Assert.Null(GameObject.Find("GameStateCanvas_Start"));
+            Assert.NotNull(GameObject.Find("FinishLocation"));
+            Game.Play("50");
+            Assert.Equal("Score: 0", Text("SheepCounter"));
+            Assert.Equal("Timer: 28", Text("Timer"));
+            Assert.All(Game.Characters, c => Assert.True(c.body.GetComponent<CharacterMovement>().isGrounded()));
 
-        Game.Play("25 Vertical0=1");
-        Assert.True(Scene.Character("Shepherd").transform.position.z > -7);
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
-        Assert.DoesNotContain("Exception", output.ToString());
+            Game.Play("25 Vertical0=1");
+            Assert.True(Scene.Character("Shepherd").transform.position.z > -7);
+        });
+        Assert.DoesNotContain("Exception", output);
     }
 
     [Fact]

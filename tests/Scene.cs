@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -26,6 +28,22 @@ static class Scene
 
     /// <summary>Puts a character on the ground at x, z.</summary>
     public static void Put(string name, float x, float z) => Character(name).transform.position = new Vector3(x, 0.53f, z);
+
+    /// <summary>What the stand-in and the example print while play runs.</summary>
+    public static string Output(Action play)
+    {
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            play();
+        }
+        finally
+        {
+            Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        }
+        return output.ToString();
+    }
 
     public static T Field<T>(object target, string name) =>
         (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);

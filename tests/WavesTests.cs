@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Sheepsh;
 using UnityEngine;
@@ -36,11 +35,8 @@ public class WavesTests
 
         Game.Play("1 AttackX0=1");
         Assert.IsType<SinWave>(WaveList.Single());
-        var output = new StringWriter();
-        Console.SetOut(output);
-        Waves.Instance.SpawnWaveFromType(Vector3.zero, Wave.Type.Jumping | Wave.Type.Scary, 1);
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
-        Assert.Contains("Error: Enum value Jumping, Scary is not handled", output.ToString());
+        string output = Scene.Output(() => Waves.Instance.SpawnWaveFromType(Vector3.zero, Wave.Type.Jumping | Wave.Type.Scary, 1));
+        Assert.Contains("Error: Enum value Jumping, Scary is not handled", output);
         Assert.Single(WaveList);
     }
 
