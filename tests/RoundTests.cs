@@ -26,7 +26,7 @@ public class RoundTests
             Game.Play("50");
             Assert.Equal("Score: 0", Text("SheepCounter"));
             Assert.Equal("Timer: 28", Text("Timer"));
-            Assert.All(Game.Characters, c => Assert.True(c.body.GetComponent<CharacterMovement>().isGrounded()));
+            Scene.AssertAllGrounded();
 
             Game.Play("25 Vertical0=1");
             Assert.True(Scene.Character("Shepherd").transform.position.z > -7);

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Sheepsh;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +27,11 @@ static class Scene
     public static GameObject Character(string name) => Game.Characters.First(c => c.body.name == name).body;
 
     public static T Get<T>(string name) => Character(name).GetComponent<T>();
+
+    public static List<Wave> WaveList => Field<List<Wave>>(Waves.Instance, "WavesList");
+
+    public static void AssertAllGrounded() =>
+        Assert.All(Game.Characters, c => Assert.True(c.body.GetComponent<CharacterMovement>().isGrounded()));
 
     /// <summary>Puts a character on the ground at x, z.</summary>
     public static void Put(string name, float x, float z) => Character(name).transform.position = new Vector3(x, 0.53f, z);

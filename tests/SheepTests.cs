@@ -72,7 +72,7 @@ public class SheepTests
         Assert.True(peaks["Sheep1"] > 10 && peaks["Sheep2"] > 1);
         Assert.True(peaks["Sheep1"] > peaks["Sheep2"]);
         Assert.Equal(0.53f, peaks["Sheep3"], 2);
-        Assert.All(Game.Characters, c => Assert.True(c.body.GetComponent<CharacterMovement>().isGrounded()));
+        Scene.AssertAllGrounded();
     }
 
     [Fact]
@@ -107,7 +107,7 @@ public class SheepTests
         Scene.Put("Sheep5", -15, -20);
 
         Game.Play("click 960 1000");
-        Assert.All(Game.Characters, c => Assert.True(c.body.GetComponent<CharacterMovement>().isGrounded()));
+        Scene.AssertAllGrounded();
 
         Game.Play("click 960 540");
         Assert.True(Scene.Get<CharacterMovement>("Sheep1").isFalling());

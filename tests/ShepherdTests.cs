@@ -9,7 +9,6 @@ public class ShepherdTests
     static GameObject Shepherd => Scene.Character("Shepherd");
     static CharacterMovement Movement => Scene.Get<CharacterMovement>("Shepherd");
     static Animator Animator => Shepherd.GetComponentInChildren<Animator>();
-    static List<Wave> WaveList => Scene.Field<List<Wave>>(Waves.Instance, "WavesList");
 
     [Fact]
     public void The_stick_moves_it_relative_to_the_camera_up_to_max_speed_and_a_wall_stops_it()
@@ -52,7 +51,7 @@ public class ShepherdTests
         Assert.InRange(peak - ground, 4.8f, 5.2f);
         Assert.Equal(new[] { "hup", "thud", "grunt" }, sounds.Select(s => s.name));
         Assert.True(Animator.GetBool("Hit1"));
-        Assert.Equal(Wave.Type.Jumping, WaveList.Single().WaveType);
+        Assert.Equal(Wave.Type.Jumping, Scene.WaveList.Single().WaveType);
 
         // Held on, the button does not jump again.
         Game.Play("50 Jump0=1");
@@ -92,7 +91,7 @@ public class ShepherdTests
         Game.Play("1 AttackB0=1");
         Assert.Equal(new[] { ShepherdPlayer.EShepherdAction.Swoosh }, actions);
         Assert.True(Animator.GetBool("Hit2"));
-        Wave swoosh = WaveList.Single();
+        Wave swoosh = Scene.WaveList.Single();
         Assert.Equal(Wave.Type.Scary, swoosh.WaveType);
         Assert.Equal(new Vector3(0, 0, -10), swoosh.WorldPosition);
 
@@ -100,7 +99,7 @@ public class ShepherdTests
         Game.Play("1 AttackY0=1");
         Assert.Equal(ShepherdPlayer.EShepherdAction.Stomp, actions.Last());
         Assert.True(Animator.GetBool("Hit1"));
-        Assert.Equal(Wave.Type.Jumping, WaveList.Single().WaveType);
+        Assert.Equal(Wave.Type.Jumping, Scene.WaveList.Single().WaveType);
         Assert.True(Scene.Get<CharacterMovement>("Sheep1").isFalling());
         Assert.True(Scene.Get<CharacterMovement>("Sheep2").isGrounded());
     }

@@ -7,7 +7,6 @@ using Xunit;
 
 public class WavesTests
 {
-    static List<Wave> WaveList => Scene.Field<List<Wave>>(Waves.Instance, "WavesList");
 
     [Fact]
     public void The_ground_shows_the_summed_waves_which_die_after_their_lifetime()
@@ -23,21 +22,21 @@ public class WavesTests
 
         // The shepherd stands at x 0, z -10: texel (64, 44), stored transposed.
         Game.Play("1 AttackY0=1");
-        Wave stomp = WaveList.Single();
+        Wave stomp = Scene.WaveList.Single();
         Assert.IsType<StandingWave>(stomp);
         Assert.Equal((64f, 44f), (stomp.Position.x, stomp.Position.y));
         var heights = new List<float>();
         for (int i = 0; i < 24; i++, EngineLoop.Step()) heights.Add(texture.GetPixel(44, 64).r);
         Assert.True(heights.Max() > 0.6f && heights.Min() < 0.4f);
         Game.Play("2");
-        Assert.Empty(WaveList);
+        Assert.Empty(Scene.WaveList);
         Assert.True(flat());
 
         Game.Play("1 AttackX0=1");
-        Assert.IsType<SinWave>(WaveList.Single());
+        Assert.IsType<SinWave>(Scene.WaveList.Single());
         string output = Scene.Output(() => Waves.Instance.SpawnWaveFromType(Vector3.zero, Wave.Type.Jumping | Wave.Type.Scary, 1));
         Assert.Contains("Error: Enum value Jumping, Scary is not handled", output);
-        Assert.Single(WaveList);
+        Assert.Single(Scene.WaveList);
     }
 
     [Fact]
