@@ -108,7 +108,7 @@ namespace UnityEngine
             foreach (Collider other in Object.FindObjectsOfType<Collider>())
             {
                 if (other == self || (other.isTrigger && !triggers) || Overlaps(from, extents, other)) continue;
-                Vector3 centre = other.transform.position, reach = other.Extents + extents;
+                Vector3 centre = other.transform.position, half = other.Extents, reach = half + extents;
                 float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
                 int axis = -1;
                 for (int i = 0; i < 3; i++)
@@ -131,7 +131,7 @@ namespace UnityEngine
                 float distance = Math.Max(enter, 0);
                 if (axis < 0 || enter > exit || exit <= Skin || distance > maxDistance || distance >= hitInfo.distance) continue;
                 var normal = new Vector3(axis == 0 ? 1 : 0, axis == 1 ? 1 : 0, axis == 2 ? 1 : 0) * -Math.Sign(direction[axis]);
-                Vector3 at = from + direction * distance, half = other.Extents;
+                Vector3 at = from + direction * distance;
                 hitInfo = new RaycastHit
                 {
                     distance = distance,
