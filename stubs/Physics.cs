@@ -107,8 +107,9 @@ namespace UnityEngine
             hitInfo = new RaycastHit { distance = float.PositiveInfinity };
             foreach (Collider other in Object.FindObjectsOfType<Collider>())
             {
-                if (other == self || (other.isTrigger && !triggers) || Overlaps(from, extents, other)) continue;
+                if (other == self || (other.isTrigger && !triggers)) continue;
                 Vector3 centre = other.transform.position, half = other.Extents, reach = half + extents;
+                if (Overlaps(centre - from, reach)) continue;
                 float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
                 int axis = -1;
                 for (int i = 0; i < 3; i++)
@@ -144,9 +145,9 @@ namespace UnityEngine
             return hitInfo.collider != null;
         }
 
-        static bool Overlaps(Vector3 centre, Vector3 extents, Collider other)
+        // Two boxes overlap when the gap between their centres is under their summed extents.
+        static bool Overlaps(Vector3 gap, Vector3 reach)
         {
-            Vector3 gap = other.transform.position - centre, reach = other.Extents + extents;
             return Math.Abs(gap.x) < reach.x - Skin && Math.Abs(gap.y) < reach.y - Skin && Math.Abs(gap.z) < reach.z - Skin;
         }
 
@@ -159,7 +160,8 @@ namespace UnityEngine
             Collider[] colliders = Object.FindObjectsOfType<Collider>();
             foreach (Collider trigger in colliders.Where(c => c.isTrigger))
             {
-                var now = colliders.Where(c => !c.isTrigger && Overlaps(c.transform.position, c.Extents, trigger)).ToList();
+                Vector3 centre = trigger.transform.position, extents = trigger.Extents;
+                var now = colliders.Where(c => !c.isTrigger && Overlaps(c.transform.position - centre, c.Extents + extents)).ToList();
                 List<Collider> before = contacts.TryGetValue(trigger, out var known) ? known : new List<Collider>();
                 contacts[trigger] = now;
                 foreach (Collider entered in now.Except(before)) EngineLoop.SendToAll(trigger.gameObject, "OnTriggerEnter", entered);
