@@ -73,13 +73,18 @@ public class WavesGPU : MonoBehaviour
 
 		KernelHandle = shader.FindKernel("CSMain");
 		shader.SetBuffer(KernelHandle, "PassBuffer", PassCB);
-		// These earlier dispatches run before every resource is bound, so only the last one has
-		// all three.
-		shader.Dispatch(KernelHandle, 1, 1, 1);
 		shader.SetBuffer(KernelHandle, "WaveBuffer", WaveCB);
-		shader.Dispatch(KernelHandle, WaveData.Length, 1, 1);
 		shader.SetTexture(KernelHandle, "Result", texture);
+		shader.Dispatch(KernelHandle, 1, 1, 1);
+		shader.Dispatch(KernelHandle, WaveData.Length, 1, 1);
 		shader.Dispatch(KernelHandle, 256, 256, 1);
+	}
+
+	void OnDestroy()
+	{
+		PassCB.Release();
+		WaveCB.Release();
+		texture.Release();
 	}
 
 	void Update()

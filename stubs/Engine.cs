@@ -9,7 +9,8 @@ namespace UnityEngine
     /// <summary>
     /// Not in Unity: the host's player loop, which the example and the tests drive. Each Step is
     /// one frame at 50 frames a second: due Starts, FixedUpdate, trigger events, due Starts,
-    /// Update, then due Invokes and a scene load that was asked for, whose Starts run at once.
+    /// Update, then due Invokes and a scene load that was asked for, which sends OnDestroy to the
+    /// old scene's awoken scripts and runs the new scene's Starts at once.
     /// </summary>
     public static class EngineLoop
     {
@@ -55,6 +56,7 @@ namespace UnityEngine
 
         static void LoadScene(int index)
         {
+            foreach (var behaviour in behaviours.Where(b => b.awoken).ToList()) Send(behaviour, "OnDestroy");
             foreach (GameObject gameObject in Objects)
             {
                 gameObject.destroyed = true;

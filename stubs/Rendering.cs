@@ -99,6 +99,7 @@ namespace UnityEngine
 
         public bool Create() => created = true;
         public bool IsCreated() => created;
+        public void Release() => created = false;
     }
 
     public class ComputeBuffer
@@ -111,6 +112,7 @@ namespace UnityEngine
         public Array data { get; private set; }
 
         public void SetData(Array data) => this.data = (Array)data.Clone();
+        public void Release() => data = null;
     }
 
     /// <summary>A blank placeholder shader: it has the kernels it is given and runs none of them.</summary>

@@ -14,6 +14,8 @@ public class RoundTests
         string output = Scene.Output(() =>
         {
             EngineLoop.Load(Game.BuildScene);
+            // One sheep starts resting on the ground, out of the landing stomp's reach.
+            Scene.Character("Sheep1").transform.position = new Vector3(-20, 0.5f, 10);
             Game.Play("10");
             Assert.Equal(GameState.Start, StartScreen.Instance.GetState());
             Assert.Null(GameObject.Find("Canvas"));

@@ -6,6 +6,12 @@ using Xunit;
 
 public class SheepTests
 {
+    static float Elevation(string name)
+    {
+        Vector3 velocity = Scene.Get<CharacterMovement>(name).GetVelocity();
+        return (float)(System.Math.Atan2(velocity.y, velocity.GetHorizontalMagnitude()) * 180 / System.Math.PI);
+    }
+
     static float Apart(string a, string b) => (Scene.Character(a).transform.position - Scene.Character(b).transform.position).GetHorizontalMagnitude();
 
     [Fact]
@@ -22,6 +28,22 @@ public class SheepTests
         Game.Play("100");
         Assert.True(Apart("Sheep1", "Sheep2") < reach - 0.3f);
         Assert.True(Apart("Sheep3", "Shepherd") > 3);
+
+        // A lone sheep has no buddy, and still keeps off the shepherd.
+        string output = Scene.Output(() =>
+        {
+            EngineLoop.Load(() =>
+            {
+                Game.BuildScene();
+                for (int i = 2; i <= 5; i++) Scene.Character("Sheep" + i).SetActive(false);
+            });
+            Game.Play("1 Jump0=1");
+            Game.Play("60");
+            Scene.Put("Sheep1", 1, -10);
+            Game.Play("50");
+        });
+        Assert.DoesNotContain("Exception", output);
+        Assert.True(Apart("Sheep1", "Shepherd") > 3);
     }
 
     [Fact]
@@ -63,13 +85,15 @@ public class SheepTests
 
         Game.Play("1 AttackY0=1");
         Assert.True(Scene.Get<CharacterMovement>("Sheep4").GetVelocity().y < 0);
+        // 2 m from the stomp of radius 15 the launch rises at about 61 degrees.
+        Assert.InRange(Elevation("Sheep1"), 58, 63);
         var peaks = new Dictionary<string, float>();
         for (int i = 0; i < 250; i++)
         {
             EngineLoop.Step();
             foreach (var (body, _) in Game.Characters) peaks[body.name] = Mathf.Max(peaks.GetValueOrDefault(body.name), body.transform.position.y);
         }
-        Assert.True(peaks["Sheep1"] > 10 && peaks["Sheep2"] > 1);
+        Assert.True(peaks["Sheep1"] > 10 && peaks["Sheep2"] > 0.6f);
         Assert.True(peaks["Sheep1"] > peaks["Sheep2"]);
         Assert.Equal(0.53f, peaks["Sheep3"], 2);
         Scene.AssertAllGrounded();
@@ -114,6 +138,6 @@ public class SheepTests
         Assert.True(Scene.Get<CharacterMovement>("Sheep2").isGrounded());
         float peak = 0;
         for (int i = 0; i < 100; i++, EngineLoop.Step()) peak = Mathf.Max(peak, Scene.Character("Sheep1").transform.position.y);
-        Assert.InRange(peak, 8, 12.5f);
+        Assert.InRange(peak, 7, 8);
     }
 }

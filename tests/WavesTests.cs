@@ -64,7 +64,7 @@ public class WavesTests
     }
 
     [Fact]
-    public void The_GPU_waves_fill_their_buffers_and_dispatch_with_all_three_bound_last()
+    public void The_GPU_waves_fill_their_buffers_and_dispatch_with_all_three_bound()
     {
         EngineLoop.Load(Game.BuildScene);
         var gpu = UnityEngine.Object.FindObjectOfType<WavesGPU>();
@@ -84,7 +84,7 @@ public class WavesTests
         Assert.Equal(16f, Scene.Field<float>(Scene.Field<ComputeBuffer>(gpu, "PassCB").data.GetValue(0), "Waves"));
 
         ComputeShader shader = gpu.shader;
-        Assert.Equal(new[] { "1x1x1 PassBuffer", "64x1x1 PassBuffer WaveBuffer", "256x256x1 PassBuffer WaveBuffer Result" },
+        Assert.Equal(new[] { "1x1x1 PassBuffer WaveBuffer Result", "64x1x1 PassBuffer WaveBuffer Result", "256x256x1 PassBuffer WaveBuffer Result" },
             shader.dispatches.Select(d => $"{d.x}x{d.y}x{d.z} {string.Join(" ", d.bound)}"));
         Assert.Same(texture, shader.bound[(0, "Result")]);
         Assert.Same(Scene.Field<ComputeBuffer>(gpu, "WaveCB"), shader.bound[(0, "WaveBuffer")]);

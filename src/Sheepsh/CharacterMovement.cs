@@ -254,7 +254,7 @@ namespace Sheepsh
                 float remainTime = deltaTime;
 
                 // move a little bit (hits
-                if ( hitInfo.distance > 0)
+                if ( hitInfo.distance >= 0)
                 {
                     remainTime = deltaTime * (1 - hitInfo.distance / moveVel.magnitude);
                     Vector3 initialVel = Velocity;
@@ -335,10 +335,8 @@ namespace Sheepsh
 
         bool IsFloor (RaycastHit hitInfo)
         {
-            float MaxAngleForFloor = 45;
-            // Sine of 45 equals its cosine, so this matches MinFloorY only while MaxFloorAngle
-            // stays 45.
-            if (hitInfo.normal.y > Mathf.Sin(Mathf.Deg2Rad * MaxAngleForFloor))
+            float MaxAngleForFloor = MaxFloorAngle;
+            if (hitInfo.normal.y > Mathf.Cos(Mathf.Deg2Rad * MaxAngleForFloor))
             {
                 return true;
             }

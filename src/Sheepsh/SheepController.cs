@@ -46,8 +46,7 @@ namespace Sheepsh
             var wave = MonoBehaviourSingleton<Waves>.Instance.GetFirstAffectingWaveOfType(transform.position, Wave.Type.Scary);
             if (wave != null)
             {
-                // Push grows with distance from the wave centre times its decayed strength; Buddy
-                // must be set through UpdateBuddy before the next line runs.
+                // Push grows with distance from the wave centre times its decayed strength.
                 Shove((transform.position - wave.WorldPosition) * 0.5f * wave.GetCurrentDecayedStrength(), 1f);
 
                 Debug.DrawLine(transform.position + new Vector3(0f, 5f, 0f), wave.WorldPosition + new Vector3(0, 5, 0));
@@ -56,7 +55,7 @@ namespace Sheepsh
                     
                     
             // Buddiesh doin'
-            Vector3 buddyVec = ComputeAvoidance(Buddy.transform, BuddyTargetDist, true);
+            Vector3 buddyVec = Buddy != null ? ComputeAvoidance(Buddy.transform, BuddyTargetDist, true) : Vector3.zero;
                     
 
             // Player avoidish doin'
@@ -90,7 +89,7 @@ namespace Sheepsh
 
             for (int i = 0; i < sheepList.Length; i++)
             {
-                // Buddy stays null when no sheep qualifies, which later steering dereferences.
+                // Buddy stays null when no sheep qualifies, and steering then leaves it out.
                 if (!SheepManager.CanBeBuddies(SheepComponent, sheepList[i])) continue;
 
                 Vector3 vec = sheepList[i].transform.position - SheepComponent.transform.position;
@@ -169,7 +168,7 @@ namespace Sheepsh
             Gizmos.color = Color.magenta;
             Vector3 arrowBase = transform.position + Vector3.up * 1.5f;
             Gizmos.DrawSphere(arrowBase, 0.1f);
-            Gizmos.DrawLine(arrowBase, Buddy.transform.position);
+            if (Buddy != null) Gizmos.DrawLine(arrowBase, Buddy.transform.position);
         }
     }
 }

@@ -58,15 +58,13 @@ namespace Sheepsh
 					// the radius.
 					float initialV = ((Mathf.Cos(alpha * Mathf.PI) + 1.0f) * 0.5f)
 						* GGJ2017.ComputeVerticalSpeedForLaunch(maxHeight, mover.GetGravity().y);
-					// Lerp clamps its third argument to 0..1, so this always returns 1 - alpha and
-					// the angle stays close to one degree.
-					float alpha2 = (Mathf.Deg2Rad) * Mathf.Lerp(1 - alpha, 5f, 70f);
+					// The angle above the ground runs from 70 degrees at the epicentre to 5 at the
+					// edge of the radius.
+					float alpha2 = (Mathf.Deg2Rad) * Mathf.Lerp(5f, 70f, 1 - alpha);
 					float yComponent = initialV * Mathf.Sin(alpha2);
 					float xzComponent = initialV * Mathf.Cos(alpha2);
-					// Note the naming: the horizontal direction takes the sine part and y takes
-					// the cosine part.
-					Vector3 launchVector = posRelative.GetHorizontalNormal () * yComponent;
-					launchVector.y = xzComponent;
+					Vector3 launchVector = posRelative.GetHorizontalNormal () * xzComponent;
+					launchVector.y = yComponent;
 					mover.Launch(launchVector, 0.8f);
 				}
 			}
