@@ -335,8 +335,7 @@ namespace Sheepsh
 
         bool IsFloor (RaycastHit hitInfo)
         {
-            float MaxAngleForFloor = MaxFloorAngle;
-            if (hitInfo.normal.y > Mathf.Cos(Mathf.Deg2Rad * MaxAngleForFloor))
+            if (hitInfo.normal.y > MinFloorY)
             {
                 return true;
             }
