@@ -43,7 +43,7 @@ namespace Sheepsh
         void FixedUpdate () 
         {
             // Waves scare sheep here
-            var wave = MonoBehaviourSingleton<Waves>.Instance.GetFirstAffectingWaveOfType(transform.position, Wave.Type.Scary);
+            var wave = Waves.Instance.GetFirstAffectingWaveOfType(transform.position, Wave.Type.Scary);
             if (wave != null)
             {
                 // Push grows with distance from the wave centre times its decayed strength.

@@ -77,7 +77,7 @@ namespace Sheepsh
                 case EShepherdAction.Swoosh:
                     if (Time.time > SwooshAvailableTime)
                     {
-                        MonoBehaviourSingleton<Waves>.Instance.SpawnWaveFromType(transform.position, Wave.Type.Scary, 0.6f);
+                        Waves.Instance.SpawnWaveFromType(transform.position, Wave.Type.Scary, 0.6f);
                         SwooshAvailableTime = Time.time + SwooshCooldownTime;
                     }
                     else
@@ -91,8 +91,8 @@ namespace Sheepsh
                     if (Time.time > StompAvailableTime)
                     {
                         // Stomp both launches nearby sheep and spawns a Jumping wave.
-                        MonoBehaviourSingleton<SheepManager>.Instance.LaunchSheep(transform.position, StompRadius, StompStrength);
-                        MonoBehaviourSingleton<Waves>.Instance.SpawnWaveFromType(transform.position, Wave.Type.Jumping, 0.5f);
+                        SheepManager.Instance.LaunchSheep(transform.position, StompRadius, StompStrength);
+                        Waves.Instance.SpawnWaveFromType(transform.position, Wave.Type.Jumping, 0.5f);
                         StompAvailableTime = Time.time + StompCooldownTime;
                     }
                     else

@@ -5,8 +5,8 @@ namespace Sheepsh {
     {
         private void Start()
         {
-            MonoBehaviourSingleton<SheepManager>.GetOrCreateInstance();
-            MonoBehaviourSingleton<Waves>.GetOrCreateInstance();
+            SheepManager.GetOrCreateInstance();
+            Waves.GetOrCreateInstance();
         }
 
         private void Update()
