@@ -60,9 +60,9 @@ namespace Sheepsh
 						* GGJ2017.ComputeVerticalSpeedForLaunch(maxHeight, mover.GetGravity().y);
 					// The angle above the ground runs from 70 degrees at the epicentre to 5 at the
 					// edge of the radius.
-					float alpha2 = (Mathf.Deg2Rad) * Mathf.Lerp(5f, 70f, 1 - alpha);
-					float yComponent = initialV * Mathf.Sin(alpha2);
-					float xzComponent = initialV * Mathf.Cos(alpha2);
+					float launchAngle = Mathf.Deg2Rad * Mathf.Lerp(5f, 70f, 1 - alpha);
+					float yComponent = initialV * Mathf.Sin(launchAngle);
+					float xzComponent = initialV * Mathf.Cos(launchAngle);
 					Vector3 launchVector = posRelative.GetHorizontalNormal () * xzComponent;
 					launchVector.y = yComponent;
 					mover.Launch(launchVector, 0.8f);
@@ -74,17 +74,15 @@ namespace Sheepsh
 		{
 			foreach (var sheep in AllTheSheep)
 			{
-				Vector3 wPosition = sheep.transform.position;
-				Vector3 posRelative = (wPosition - epicenter);
+				Vector3 posRelative = (sheep.transform.position - epicenter);
 				posRelative.y = 0;
 				// A sheep exactly on the epicentre gets a zero direction and is not shoved.
-				float lPosition = posRelative.magnitude;
+				float radialDistance = posRelative.magnitude;
 
-				if (lPosition < radius)
+				if (radialDistance < radius)
 				{
 					SheepController sheepCont = sheep.GetComponent<SheepController>();
-					Vector3 normalized = posRelative.normalized;
-					sheepCont.Shove(normalized * speed, cooldown);
+					sheepCont.Shove(posRelative.normalized * speed, cooldown);
 				}
 			}
 		}
