@@ -17,17 +17,17 @@ namespace Sheepsh
 		protected override float CalculateInternal(float squaredMagnitude, float waveDistance, float decay)
 		{
 			// Truncate wave outside of the end
-			float magSq = Mathf.Sqrt(squaredMagnitude);
+			float magnitude = Mathf.Sqrt(squaredMagnitude);
 			// Only a band waveLength wide behind the front is nonzero; with distance 15 and length
 			// 8, radii 7 to 15.
-			if (magSq > waveDistance || magSq < waveDistance - waveLength)
+			if (magnitude > waveDistance || magnitude < waveDistance - waveLength)
 			{
 				return 0.0f;
 			}
 
 			// The sign is flipped so the crest near the front rises; wavePeriod scales distance
 			// into radians.
-			return -(float)Math.Sin((Mathf.Sqrt(squaredMagnitude) - waveDistance) * (1.0f / wavePeriod)) * decay;
+			return -(float)Math.Sin((magnitude - waveDistance) * (1.0f / wavePeriod)) * decay;
 		}
 	}
 }
