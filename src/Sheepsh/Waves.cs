@@ -110,10 +110,7 @@ namespace Sheepsh
 		public float GetHeightNormalized(Vector2 pos)
 		{
 			// Calculate net value
-			float sum = WavesList.Sum(e => {
-				float wav = e.Calculate(pos);
-				return wav;
-			}) + 0.5f;
+			float sum = WavesList.Sum(e => e.Calculate(pos)) + 0.5f;
 
 			sum = Mathf.Clamp(sum, 0.0f, 1.0f);
 			return sum;
