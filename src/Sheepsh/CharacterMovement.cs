@@ -313,13 +313,6 @@ namespace Sheepsh
 
         bool FindFloor (out RaycastHit hitInfo) {
 
-            Vector3 InitialLocation = transform.position;
-            Vector3 FloorTestLocation = InitialLocation;
-            // FloorTestLocation and ray are not used; the floor check is the sweep below.
-            FloorTestLocation.y -= GetColliderHalfHeight() + FloorTestDist;
-
-            Ray ray = new Ray(transform.position, Vector3.down);
-
             if (SweepTest(Vector3.down * FloorTestDist, out hitInfo))
             {
                 if (hitInfo.normal.y > MinFloorY)

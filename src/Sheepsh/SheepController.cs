@@ -84,7 +84,6 @@ namespace Sheepsh
         {
             Sheep[] sheepList = SheepManager.SheepList;
             float MinDistBuddies = float.MaxValue;
-            Vector3 DirToBuddy = Vector3.zero;
             Buddy = null;
 
             for (int i = 0; i < sheepList.Length; i++)
@@ -98,7 +97,6 @@ namespace Sheepsh
                 {
                     Buddy = sheepList[i];
                     MinDistBuddies = dist;
-                    DirToBuddy = vec;
                 }
             }
         }
