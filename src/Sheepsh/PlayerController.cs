@@ -84,11 +84,11 @@ namespace Sheepsh {
             }
 
             // Only the yaw is used, so camera pitch never tilts the input into the ground.
-            var CamRotationY = Camera.main.transform.eulerAngles;
+            var CamRotation = Camera.main.transform.eulerAngles;
             // Take both inputs as vector3 horizontal and vertical directions
             var dir = new Vector3(Input.GetAxis(horizontal), 0.0f, Input.GetAxis(vertical));
             // Rotate the input direction by the camera's yaw
-            dir = Quaternion.Euler(0.0f, CamRotationY.y, 0.0f) * dir;
+            dir = Quaternion.Euler(0.0f, CamRotation.y, 0.0f) * dir;
             // Normalization time boi
             dir = dir.normalized * Mathf.Min(dir.magnitude, 1f);
 
