@@ -114,9 +114,9 @@ namespace Sheepsh
 
             if (distance < maxRange)
             {
-                // Negative weights pull toward the other, positive ones push away: at 0 the weight
-                // is 0, at half targetDistance about 0.79, at targetDistance 0, and at 1.5 times
-                // it about -0.71.
+                // Negative weights push away from the other, positive ones pull toward it: at 0 the
+                // weight is -2, at half targetDistance about -1.21, at targetDistance 0, and at 1.5
+                // times it about 0.71.
                 weight = -Mathf.Cos((distance / targetDistance) * Mathf.PI * 0.5f) - Mathf.Max(0f, 1f - (distance / targetDistance));
             }
             
@@ -124,8 +124,8 @@ namespace Sheepsh
             {
                 if (magnetic)
                 {
-                    // Beyond targetDistance, buddy pull is capped at 0.3 push, so a negative
-                    // weight still pulls the sheep back.
+                    // Beyond targetDistance the buddy pulls the sheep back, and the pull is capped
+                    // at 0.3.
                     weight = Mathf.Min(weight, 0.3f);
                 }
                 else
