@@ -14,7 +14,7 @@ namespace Sheepsh {
             PlayerComp = GetComponent<ShepherdPlayer>();
             ShepherdAnimator = GetComponentInChildren<Animator>();
 
-            // Subscribes once at start; no matching unsubscribe is shown.
+            // Subscribes once at start and never unsubscribes.
             PlayerComp.OnAction += OnAction;
             MovementComp.OnJumped += OnJumped;
         }
