@@ -315,7 +315,7 @@ namespace Sheepsh
 
             if (SweepTest(Vector3.down * FloorTestDist, out hitInfo))
             {
-                if (hitInfo.normal.y > MinFloorY)
+                if (IsFloor(hitInfo))
                 {
                     FloorNormal = hitInfo.normal;
                     return true;
